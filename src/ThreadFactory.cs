@@ -1,0 +1,82 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Threading;
+
+namespace Zentaren.Thread
+{
+    /// <summary>
+    /// Starts each job on a new thread; only the two newThread overloads record the thread in
+    /// threadHash under its name.
+    /// </summary>
+    public class ThreadFactory
+    {
+        public static System.Collections.Hashtable threadHash = new System.Collections.Hashtable();
+
+        public static  System.Threading.Thread newThreadReturnThread(IThreader threader)
+        {         
+            System.Threading.Thread tempthread = new System.Threading.Thread(threader.threadDo);
+            tempthread.Name = Guid.NewGuid().ToString();
+            tempthread.Start();
+            return tempthread;
+        }
+
+
+        public static string newThread(IThreader threader)
+        {
+            System.Threading.Thread tempthread = new System.Threading.Thread(threader.threadDo);
+            tempthread.Name = Guid.NewGuid().ToString();
+            tempthread.Start();
+            // Added after Start, so a duplicate name throws ArgumentException while the thread is
+            // already running and unrecorded.
+            threadHash.Add(tempthread.Name, tempthread);
+            return tempthread.Name;
+        }
+        
+
+        /// <summary>
+        /// The caller's name must be unique in threadHash; a null name makes Hashtable.Add throw
+        /// after the thread has started.
+        /// </summary>
+        public static string  newThread(IThreader threader, string trheadName)
+        {
+            System.Threading.Thread tempthread = new System.Threading.Thread(threader.threadDo);
+            tempthread.Name = trheadName;
+            tempthread.Start();
+            threadHash.Add(tempthread.Name, tempthread);
+            return tempthread.Name;
+        }
+
+
+        public static string newThreadWidthOutHash(IThreader threader)
+        {
+            System.Threading.Thread tempthread = new System.Threading.Thread(threader.threadDo);
+            tempthread.Name = Guid.NewGuid().ToString();
+            tempthread.Start();
+            return tempthread.Name;
+        }
+
+        public static System.Threading.Thread selectThreadFromName(string name)
+        {
+            // Hashtable returns null for a missing key, so unknown names yield null.
+            object obj=ThreadFactory.threadHash[name];
+            if (obj == null) {
+                return null;
+            }
+            return (System.Threading.Thread)obj;
+           
+        }
+
+    }
+
+    public struct COPYDATASTRUCT
+    {
+        public IntPtr dwData;
+        public int cbData;
+        /// <summary>
+        /// LPStr marshals lpData as a null-terminated ANSI string.
+        /// </summary>
+        [MarshalAs(UnmanagedType.LPStr)]    //注意此处LPStr对应string   
+        public string lpData;
+    }
+
+}
