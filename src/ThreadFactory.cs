@@ -25,24 +25,22 @@ namespace Zentaren.Thread
         {
             System.Threading.Thread tempthread = new System.Threading.Thread(threader.threadDo);
             tempthread.Name = Guid.NewGuid().ToString();
-            tempthread.Start();
-            // Added after Start, so a duplicate name throws ArgumentException while the thread is
-            // already running and unrecorded.
             threadHash.Add(tempthread.Name, tempthread);
+            tempthread.Start();
             return tempthread.Name;
         }
         
 
         /// <summary>
-        /// The caller's name must be unique in threadHash; a null name makes Hashtable.Add throw
-        /// after the thread has started.
+        /// The caller's name must be unique in threadHash; a repeated or null name makes Hashtable.Add
+        /// throw before the thread starts.
         /// </summary>
         public static string  newThread(IThreader threader, string trheadName)
         {
             System.Threading.Thread tempthread = new System.Threading.Thread(threader.threadDo);
             tempthread.Name = trheadName;
-            tempthread.Start();
             threadHash.Add(tempthread.Name, tempthread);
+            tempthread.Start();
             return tempthread.Name;
         }
 
