@@ -56,11 +56,7 @@ namespace Zentaren.Thread
         public static System.Threading.Thread selectThreadFromName(string name)
         {
             // Hashtable returns null for a missing key, so unknown names yield null.
-            object obj=ThreadFactory.threadHash[name];
-            if (obj == null) {
-                return null;
-            }
-            return (System.Threading.Thread)obj;
+            return (System.Threading.Thread)threadHash[name];
            
         }
 
